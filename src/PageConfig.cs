@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace FeaturedGamesPageGenerator
+{
+    /// <summary>
+    /// GameConfigList order fixes each game's index used by download_game in the page.
+    /// </summary>
+    [Serializable]
+    public class PageConfig
+    {
+        public string PageTitle;
+        public List<GameConfig> GameConfigList;
+        public string MeasurementId;
+    }
+}
