@@ -10,7 +10,7 @@ namespace FeaturedGamesPageGenerator
     public class PageConfig
     {
         public string PageTitle;
-        public List<GameConfig> GameConfigList;
+        public List<GameConfig> GameConfigList = new List<GameConfig>();
         public string MeasurementId;
     }
 }

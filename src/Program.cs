@@ -49,9 +49,9 @@ namespace FeaturedGamesPageGenerator
 
                 try
                 {
-                    // A JSON body of "null" or an empty file yields null here without throwing, so
-                    // true can be returned with PageConfig unset.
-                    PageConfig = JsonConvert.DeserializeObject<PageConfig>( data );
+                    // A JSON body of "null" or an empty file yields null, which is reported as a
+                    // parse failure.
+                    PageConfig = JsonConvert.DeserializeObject<PageConfig>( data ) ?? throw new JsonSerializationException( "Config is empty or null." );
                     return true;
                 }
                 catch( Exception e )
@@ -84,7 +84,7 @@ namespace FeaturedGamesPageGenerator
             html += "<meta name = \"Handheldfriendly\" content = \"true\"/>";
             html += "<meta name = \"viewport\" content = \"width=device-width, initial-scale=1.0, user-scalable=no\"/>";
             html += "<meta name = 'robots' content = 'all'/>";
-            html += "<meta name = \"keywords\" contect = \"doodle, mobile, veltevia, game, games\"/>";
+            html += "<meta name = \"keywords\" content = \"doodle, mobile, veltevia, game, games\"/>";
             html += "<meta name = \"description\" content = \"Make People's Mobile Life More Connected Through Games.\"/>";
             html += "<title> " + PageConfig.PageTitle + " </title>";
             html += "<style>";
@@ -100,7 +100,7 @@ namespace FeaturedGamesPageGenerator
             html += "font-family: Arial, Helvetica, sans-serif;\n";
             html += "}\n";
             html += "\n";
-            html += "a, a: hover {\n";
+            html += "a, a:hover {\n";
             html += "text-decoration: none;\n";
             html += "}\n";
             html += "\n";
@@ -252,8 +252,8 @@ namespace FeaturedGamesPageGenerator
             html += "<body>";
             html += "<center><div class=\"main\" id=\"mainbox\">";
 
-            // A null GameConfigList throws here and in the earlier loop; an empty list gives a
-            // page with only the header.
+            // An empty or absent GameConfigList gives a page with only the header; an explicit
+            // null throws here and in the earlier loop.
             for( int i = 0; i < PageConfig.GameConfigList.Count; ++i )
             {
                 GameConfig config = PageConfig.GameConfigList[ i ];
