@@ -261,7 +261,7 @@ namespace FeaturedGamesPageGenerator
                 // Name, Description and IconUrl go into the markup raw, so HTML in them is
                 // rendered as markup. A failed icon falls back to image-not-found.png beside the
                 // page.
-                html += "<a href = \"javascript: void(0); \" onclick=\"download_game(" + i.ToString() + ")\"><div class=\"item_a\"><ul style = \"position: absolute; width: 100% \" ><li class=\"ico\"><img src = \"" + config.IconUrl + "\" width=\"48\" height=\"48\" border=\"0\" class=\"ico_game\" onerror=\"this.src = 'image-not-found.png';\" /></li><li class=\"game\"><h3>" + config.Name + "</h3><h4>" + config.Description + "</h4></li><li class=\"button-mao-float\"></li></ul></div></a>";
+                html += "<a href = \"javascript: void(0); \" onclick=\"download_game(" + i + ")\"><div class=\"item_a\"><ul style = \"position: absolute; width: 100% \" ><li class=\"ico\"><img src = \"" + config.IconUrl + "\" width=\"48\" height=\"48\" border=\"0\" class=\"ico_game\" onerror=\"this.src = 'image-not-found.png';\" /></li><li class=\"game\"><h3>" + config.Name + "</h3><h4>" + config.Description + "</h4></li><li class=\"button-mao-float\"></li></ul></div></a>";
             }
 
             html += "</div></center>";
